@@ -131,6 +131,7 @@ public class MenuPage : MonoBehaviour {
 		case "startgame":
 			levelPnl.SetActive(true);
 			mainScr.SetActive(false);
+			loadLevelPnl();
 			break;
 		case "nextBtn":
 			// colCount is kept within 0 to 4, which limits scrolling to five pages.
@@ -243,8 +244,7 @@ public class MenuPage : MonoBehaviour {
 		// The saved star string is "|"-separated with one entry per level, so index i holds level
 		// i+1's star count (0 to 3).
 		starData = PlayerPrefs.GetString("starData");
-		// When nothing is saved yet this array stays all null, and int.Parse on a null entry below
-		// throws, so the loop relies on starData already holding at least 15 entries.
+		// When nothing is saved yet this array stays all null; a null or empty entry reads as no stars.
 		string[] starArray = new string[16];
 		
 		// Runs only once per scene, so the 15 level tiles are built a single time however often
@@ -281,6 +281,7 @@ public class MenuPage : MonoBehaviour {
 					star1.SetActive(false);
 					star2.SetActive(false);
 					star3.SetActive(false);
+					if(string.IsNullOrEmpty(starArray[i])) starArray[i] = "0";
 					if(int.Parse(starArray[i]) == 1){
 						star1.SetActive(true);
 						star2.SetActive(false);
