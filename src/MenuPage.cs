@@ -268,14 +268,14 @@ public class MenuPage : MonoBehaviour {
 					// same digits in the scene would resolve to whichever Find hits first.
 					GameObject lvlTxt = GameObject.Find(newLvl.name + "/lvlTxt");
 					lvlTxt.GetComponent<UILabel>().text = "Level " + (i+1).ToString();
-					GameObject lock_ = GameObject.Find(newLvl.name + "/lock");
+					GameObject lvlLock = GameObject.Find(newLvl.name + "/lock");
 					GameObject star1 = GameObject.Find(newLvl.name + "/star1/inner");
 					GameObject star2 = GameObject.Find(newLvl.name + "/star2/inner");
 					GameObject star3 = GameObject.Find(newLvl.name + "/star3/inner");
 					// Levels below the saved "level" value are unlocked; with the default 1 only
 					// the first tile gets a click handler.
 					if(i < userlevel){
-						lock_.SetActive(false);
+						lvlLock.SetActive(false);
 						UIEventListener.Get(newLvl).onClick += this.OnLevelOBJclk;
 					}
 					star1.SetActive(false);

@@ -27,7 +27,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
 	public GameObject[] level9obj;
 	public static int count;
 	
-	private int oh;
+	private int finished;
 	public GameObject engineSound;
 	// Use this for initialization
 	void Start () {
@@ -48,7 +48,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
 		Money = 0;
 		wepons = 0;
 		destruction = 0;
-		oh =  0;
+		finished =  0;
 		if(PlayerPrefs.GetInt("snd") == 0){
 			AudioListener.volume = 0;
 			soundonBtn.SetActive(false);
@@ -232,8 +232,8 @@ public class NewBehaviourScript1 : MonoBehaviour {
 			musicBg.GetComponent<AudioSource>().enabled = true;
 		}
 		
-		// oh guards the finish block so it runs once per level even if "comp" were set again.
-		if(PlayerPrefs.GetInt("comp") == 1 && oh == 0){
+		// finished guards the finish block so it runs once per level even if "comp" were set again.
+		if(PlayerPrefs.GetInt("comp") == 1 && finished == 0){
 			// The score is the elapsed whole seconds, and lower is better: a 42-second run beats a
 			// stored 50.
 			float lastscore = baseTime;
@@ -254,7 +254,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
 			hscore.text = "HighScore   " + PlayerPrefs.GetFloat("hscore").ToString();
 			score.text = "Score       " + lastscore.ToString();
 			postStarData();
-			oh = 1;
+			finished = 1;
 			level.text = "Level " + MenuPage.levelClicked.ToString();
 			// Unlocks the next level only when finishing the furthest one reached, so replaying
 			// early levels never lowers progress.
