@@ -184,8 +184,6 @@ public class NewBehaviourScript1 : MonoBehaviour {
 			starArray = starData.Split(del);
 			Debug.Log (starArray.Length);
 		}
-		float newTime = times;
-		int value = Mathf.RoundToInt(newTime);
 		string newStar = string.Empty;
 		// Every completed level is written as 2 stars regardless of time.
 		newStar = "2";

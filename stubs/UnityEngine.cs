@@ -194,10 +194,6 @@ namespace UnityEngine {
 		public static void Log(object message) { Console.WriteLine(message); }
 	}
 
-	public static class Mathf {
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-	}
-
 	public static class Screen {
 		public static int sleepTimeout;
 	}
