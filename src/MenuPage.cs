@@ -137,13 +137,13 @@ public class MenuPage : MonoBehaviour {
 			// colCount is kept within 0 to 4, which limits scrolling to five pages.
 			if(colCount < 4){
 				colCount++;
-				movecointainer();
+				moveContainer();
 			}
 			break;
 		case "preBtn":
 			if(colCount > 0){
 				colCount--;
-				movecointainer();
+				moveContainer();
 			}
 			break;
 		case "close":
@@ -298,7 +298,7 @@ public class MenuPage : MonoBehaviour {
 				}
 		}
 	}
-	private void movecointainer() {
+	private void moveContainer() {
 		TweenParms parms = new TweenParms();
 		// Each page shift is 2309 units left per column step, so colCount 2 places the container
 		// at x = -4618.
