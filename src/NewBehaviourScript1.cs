@@ -17,7 +17,6 @@ public class NewBehaviourScript1 : MonoBehaviour {
 	public GameObject musicBg, gameOver;
 	public UILabel score, hscore;
 	public static int destruction = 0;
-	private float times;
 	public GameObject soundoffBtn, soundonBtn;
 	private int lelo;
 	private int kjs, x1;
@@ -75,8 +74,6 @@ public class NewBehaviourScript1 : MonoBehaviour {
 		UIEventListener.Get(moreGames2).onClick += this.OnButtonClk;
 		UIEventListener.Get(mainmenu2).onClick += this.OnButtonClk;
 		UIEventListener.Get(retry2).onClick += this.OnButtonClk;
-		// baseTime starts at 0 and counts whole seconds, so this always sets times to 0.
-		times = baseTime;
 		level.text = "Level " + MenuPage.levelClicked.ToString();
 		StartCoroutine("timerCount");
 		
